@@ -41,7 +41,7 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart
 			LazyDisplayItem<UserControl> control2 = UserControlUtiltity.GetLazyDisplayItem(() => new DataGridRowDetails(), "DataGridRowDetails", "DataGrid with Row Details.");
 			samples.Add(control2);
 
-			LazyDisplayItem<UserControl> control3 = UserControlUtiltity.GetLazyDisplayItem(() => new DataGridRowDetails(), "VisualStateManagerWithDataTriggerSample", "How Silverlight handles the DataTrigger with Visual State Manager.");
+			LazyDisplayItem<UserControl> control3 = UserControlUtiltity.GetLazyDisplayItem(() => new VisualStateManagerWithDataTriggerSample(), "VisualStateManagerWithDataTriggerSample", "How Silverlight handles the DataTrigger with Visual State Manager.");
 			samples.Add(control3);
 
 			LazyDisplayItem<UserControl> control4 = UserControlUtiltity.GetLazyDisplayItem(() => new KennyYoungFluidMoveBehaviorSample(), "KennyYoungFluidMoveBehaviorSample", "Blend Interactions: Alex Rivera, FluidMoveBehavior and ListBox.");
@@ -69,7 +69,7 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart
 			// apart by its Source and by the UniqueId "UserControlsPage".
 			LightMessage<IEnumerable<LazyDisplayItem<UserControl>>> message = new LightMessage<IEnumerable<LazyDisplayItem<UserControl>>>(samples)
 			{
-				Source = LightMessageSource.Item,
+				Source = LightMessageSource.ViewModelServiceCall,
 				UniqueId = "UserControlsPage",
 			};
 

@@ -86,7 +86,7 @@ namespace Calneren.Silverlight.BiggestBox.Views
             {
                 // Only closing the alert or packed-XAML child windows starts the delayed recovery
                 // navigation.
-                if (message.Source != LightMessageSource.RootChildWindow) return;
+                if (message.Source != LightMessageSource.ChildWindowClosing) return;
                 if (message.UniqueId != "AlertChildWindow" &&
                     message.UniqueId != "PackedXamlChildWindow")
                     return;

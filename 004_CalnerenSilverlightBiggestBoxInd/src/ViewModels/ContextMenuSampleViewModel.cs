@@ -1,8 +1,6 @@
 using Calneren.Mvvm.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
 {

@@ -6,8 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
 {
@@ -72,14 +70,14 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
             {
                 _isDetailVisible = value;
                 RaisePropertyChanged("IsDetailVisible");
+                RaisePropertyChanged("ToggleDisplayText");
             }
         }
 
         public RelayCommand ToggleDetailCommand { get; private set; }
 
         /// <summary>
-        /// Derived from IsDetailVisible but gets no change notification of its own, so a binding
-        /// keeps its first value unless it is raised elsewhere.
+        /// Derived from IsDetailVisible, and raised whenever IsDetailVisible is set.
         /// </summary>
         public string ToggleDisplayText
         {

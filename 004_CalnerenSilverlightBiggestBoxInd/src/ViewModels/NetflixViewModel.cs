@@ -9,9 +9,6 @@ using System.Data.Services.Client;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
 {

@@ -11,10 +11,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using System.Windows.Media.Animation;
 
 namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
 {
@@ -42,7 +40,7 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
             // are ignored.
             Messenger.Default.Register<LightNavigationMessage<NavigationEventArgs>>(this, (message) =>
             {
-                if (message.Source != LightMessageSource.SilverlightFrame) return;
+                if (message.Source != LightMessageSource.PageNavigation) return;
 
                 if (message.UniqueId != "PackedXamlPage") return;
 

@@ -64,12 +64,11 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
         {
             get
             {
-                // Built only from literals, so the caption is the same text on every machine and
-                // reads no runtime value.
+                // The caption names the machine the application runs on.
                 return string.Concat
                 (
                 @"About This Machine: ",
-                @"Environment.MachineName",
+                Environment.MachineName,
                 ""
                 );
             }

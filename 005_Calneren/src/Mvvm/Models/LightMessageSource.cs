@@ -26,6 +26,21 @@ namespace Calneren.Mvvm.Models
         ApplicationRecomposed,
 
         /// <summary>
+        /// The message source is a <see cref="System.Windows.Controls.ChildWindow"/> that has closed.
+        /// </summary>
+        ChildWindow,
+
+        /// <summary>
+        /// The message source indicates a <see cref="System.Windows.Controls.ChildWindow"/> is closing.
+        /// </summary>
+        ChildWindowClosing,
+
+        /// <summary>
+        /// The message source is the Client View of the shell.
+        /// </summary>
+        ClientView,
+
+        /// <summary>
         /// The message source is <see cref="Calneren.SilverlightServices.Core.CompositionHost"/>.
         /// </summary>
         CompositionHost,
@@ -36,12 +51,37 @@ namespace Calneren.Mvvm.Models
         CompositionMessagingCore,
 
         /// <summary>
+        /// The message source is a list of items, such as the samples list.
+        /// </summary>
+        ListBox,
+
+        /// <summary>
         /// The message source is the Model class (in the MVVM paradigm).
         /// </summary>
         /// <remarks>
         /// Messages from this source are typically handled by View Models.
         /// </remarks>
         Model,
+
+        /// <summary>
+        /// The message source indicates a <see cref="System.Windows.Controls.Page"/> was navigated to.
+        /// </summary>
+        PageNavigation,
+
+        /// <summary>
+        /// The message source is the BiggestBox shell.
+        /// </summary>
+        ShellBiggestBox,
+
+        /// <summary>
+        /// The message source opens a <see cref="System.Windows.Controls.ChildWindow"/>.
+        /// </summary>
+        SilverlightChildWindow,
+
+        /// <summary>
+        /// The message source is a command of a user control.
+        /// </summary>
+        UserControlCommands,
 
         /// <summary>
         /// The message source is the View (in the MVVM paradigm).
@@ -87,6 +127,11 @@ namespace Calneren.Mvvm.Models
         /// The message source is the View Model Locator (in the MVVM paradigm).
         /// </summary>
         ViewModelLocator,
+
+        /// <summary>
+        /// The message source is a View Model (in the MVVM paradigm) service call.
+        /// </summary>
+        ViewModelServiceCall,
 
         /// <summary>
         /// The message source indicates the View (in the MVVM paradigm) navigated from.
