@@ -51,3 +51,29 @@ namespace System.Windows.Controls
         }
     }
 }
+
+namespace System.Windows.Controls
+{
+    /// <summary>
+    /// Stand-in for the Silverlight Toolkit's TransitioningContentControl: a content control whose
+    /// transition to new content completes on the next turn of the UI thread.
+    /// </summary>
+    public class TransitioningContentControl : ContentControl
+    {
+        /// <summary>
+        /// Raised once the transition to new content completed.
+        /// </summary>
+        public event RoutedEventHandler TransitionCompleted;
+
+        internal override void OnValueChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnValueChanged(e);
+            if (e.Property != ContentProperty) return;
+            this.Dispatcher.BeginInvoke(() =>
+            {
+                var completed = this.TransitionCompleted;
+                if (completed != null) completed(this, new RoutedEventArgs(this));
+            });
+        }
+    }
+}

@@ -1,27 +1,26 @@
 /*
  * Runs the program as a user does: the site (stubs/Server) on a free port of 127.0.0.1, and the
- * browser with its plug-in (stubs/Silverlight.Host) on the loader's XAP, fed commands on standard
- * input. Each screen the host prints is returned.
+ * browser with its plug-in (stubs/Silverlight.Host) on the loader's XAP, fed one command at a time
+ * on standard input; each command answers with the screen the host prints.
  */
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 
 namespace Calneren.Tests
 {
     /// <summary>
-    /// The site and the browser, started as processes.
+    /// The site, started as a process; it opens browser sessions on itself.
     /// </summary>
     public sealed class Browser : IDisposable
     {
         public const string ShellParams = "LoaderInfoXapPath=Calneren.Silverlight.BiggestBox.xap,LoaderInfoXapAssemblyName=Calneren.Silverlight.BiggestBox.dll,LoaderInfoXapAssemblyCompositionHost=Calneren.Silverlight.BiggestBox.BiggestBoxCompositionHost";
 
-        static readonly string root = FindRoot();
-        static readonly string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        public static readonly string Root = FindRoot();
+        static readonly string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
         readonly Process _server;
 
@@ -32,65 +31,47 @@ namespace Calneren.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            this.Site = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            this._server = Start(false, Path.Combine(root, "stubs/Server/bin", configuration, "net10.0/Server.dll"),
-                "--urls", "http://127.0.0.1:" + this.Port, "--ClientBin", Path.Combine(root, "ClientBin"));
+            this._server = Start(false, "Server", "--urls", this.Site, "--ClientBin", Path.Combine(Root, "ClientBin"));
             for (var i = 0; i < 100 && !this.Answers(); i++) System.Threading.Thread.Sleep(100);
         }
 
-        public int Port { get; private set; }
+        /// <summary>
+        /// Gets the site's address.
+        /// </summary>
+        public string Site { get; private set; }
 
         /// <summary>
-        /// Gets the loader XAP's address on the site.
+        /// Opens the browser on the loader with the init params and start bookmark.
         /// </summary>
-        public string LoaderXap
+        public Session Open(string initParams, string bookmark = "")
         {
-            get { return "http://127.0.0.1:" + this.Port + "/ClientBin/Calneren.Silverlight.ApplicationLoader.xap"; }
+            return new Session(Start(true, "Silverlight.Host", this.Site + "/ClientBin/Calneren.Silverlight.ApplicationLoader.xap", initParams, bookmark));
         }
 
         /// <summary>
-        /// Runs the browser on the loader with the init params and start bookmark, then the
-        /// commands, and returns every screen it printed.
+        /// Opens the browser on the shell.
         /// </summary>
-        public IList<string> Run(string initParams, string bookmark, params string[] commands)
+        public Session OpenShell(string bookmark = "")
         {
-            var host = Start(true, Path.Combine(root, "stubs/Silverlight.Host/bin", configuration, "net10.0/Silverlight.Host.dll"),
-                this.LoaderXap, initParams, bookmark ?? string.Empty);
-            foreach (var command in commands) host.StandardInput.WriteLine(command);
-            host.StandardInput.Close();
-            var output = host.StandardOutput.ReadToEndAsync();
-            if (!host.WaitForExit(180000)) host.Kill(true);
-            return output.Result.Split("----\n").Where(s => s.Trim().Length > 0).ToList();
-        }
-
-        /// <summary>
-        /// Runs the shell with the commands.
-        /// </summary>
-        public IList<string> RunShell(string bookmark, params string[] commands)
-        {
-            return this.Run(ShellParams, bookmark, commands);
+            return this.Open(ShellParams, bookmark);
         }
 
         /// <summary>
         /// Stops the site.
         /// </summary>
-        public void StopServer()
+        public void Dispose()
         {
             if (!this._server.HasExited) this._server.Kill(true);
             this._server.WaitForExit();
-        }
-
-        public void Dispose()
-        {
-            this.StopServer();
         }
 
         bool Answers()
         {
             try
             {
-                using (var client = new TcpClient("127.0.0.1", this.Port)) return true;
+                using (new TcpClient(new Uri(this.Site).Host, new Uri(this.Site).Port)) return true;
             }
             catch (SocketException)
             {
@@ -98,11 +79,11 @@ namespace Calneren.Tests
             }
         }
 
-        static Process Start(bool redirect, string dll, params string[] args)
+        static Process Start(bool redirect, string program, params string[] args)
         {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = redirect, RedirectStandardOutput = redirect, UseShellExecute = false };
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = redirect, RedirectStandardOutput = redirect };
             info.Environment["Logging__LogLevel__Default"] = "Warning";
-            info.ArgumentList.Add(dll);
+            info.ArgumentList.Add(Path.Combine(Root, "stubs", program, "bin", configuration, "net10.0", program + ".dll"));
             foreach (var arg in args) info.ArgumentList.Add(arg);
             return Process.Start(info);
         }
@@ -112,6 +93,49 @@ namespace Calneren.Tests
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "Calneren.slnx"))) dir = dir.Parent;
             return dir.FullName;
+        }
+    }
+
+    /// <summary>
+    /// One browser: its first screen, then a screen for each command.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        readonly Process _host;
+
+        internal Session(Process host)
+        {
+            this._host = host;
+            this.Screen = this.ReadScreen();
+        }
+
+        /// <summary>
+        /// Gets the last screen printed.
+        /// </summary>
+        public string Screen { get; private set; }
+
+        /// <summary>
+        /// Sends a command and returns the screen printed after it.
+        /// </summary>
+        public string Send(string command)
+        {
+            this._host.StandardInput.WriteLine(command);
+            this._host.StandardInput.Flush();
+            return this.Screen = this.ReadScreen();
+        }
+
+        public void Dispose()
+        {
+            this._host.StandardInput.Close();
+            if (!this._host.WaitForExit(10000)) this._host.Kill(true);
+        }
+
+        string ReadScreen()
+        {
+            var screen = new StringBuilder();
+            string line;
+            while ((line = this._host.StandardOutput.ReadLine()) != null && line != "----") screen.AppendLine(line);
+            return screen.ToString();
         }
     }
 }

@@ -79,6 +79,16 @@ namespace Calneren.Mvvm.Models
         SilverlightChildWindow,
 
         /// <summary>
+        /// The message source is the radial gauge sample.
+        /// </summary>
+        TelerikRadialGaugeSample,
+
+        /// <summary>
+        /// The message source is the transitioning content control sample.
+        /// </summary>
+        TransitioningContentControlSample,
+
+        /// <summary>
         /// The message source is a command of a user control.
         /// </summary>
         UserControlCommands,
