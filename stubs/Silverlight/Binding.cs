@@ -79,7 +79,7 @@ namespace System.Windows.Data
     {
         private readonly FrameworkElement _target;
         private readonly DependencyProperty _property;
-        private readonly List<INotifyPropertyChanged> _listened = new List<INotifyPropertyChanged>();
+        private readonly List<KeyValuePair<INotifyPropertyChanged, string>> _listened = new List<KeyValuePair<INotifyPropertyChanged, string>>();
         private readonly List<DependencyObject> _followed = new List<DependencyObject>();
         private object _leaf;
         private PropertyInfo _leafProperty;
@@ -134,7 +134,7 @@ namespace System.Windows.Data
         /// </summary>
         internal void Refresh()
         {
-            foreach (var n in this._listened) n.PropertyChanged -= this.OnSourceChanged;
+            foreach (var n in this._listened) n.Key.PropertyChanged -= this.OnSourceChanged;
             this._listened.Clear();
             foreach (var d in this._followed) d.ValueChanged -= this.OnElementChanged;
             this._followed.Clear();
@@ -163,7 +163,7 @@ namespace System.Windows.Data
                 if (notify != null)
                 {
                     notify.PropertyChanged += this.OnSourceChanged;
-                    this._listened.Add(notify);
+                    this._listened.Add(new KeyValuePair<INotifyPropertyChanged, string>(notify, parts[i]));
                 }
                 var element = value as DependencyObject;
                 if (element != null)
@@ -196,6 +196,7 @@ namespace System.Windows.Data
 
         private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (!string.IsNullOrEmpty(e.PropertyName) && !this._listened.Exists(n => n.Key == sender && n.Value == e.PropertyName)) return;
             if (this._target.Dispatcher.CheckAccess()) this.Refresh(); else this._target.Dispatcher.BeginInvoke(this.Refresh);
         }
 

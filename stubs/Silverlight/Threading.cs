@@ -166,7 +166,9 @@ namespace System.Windows.Threading
             }
             catch (Exception e)
             {
-                Application.ReportUnhandled(e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+                // Reflection's wrappers (a messenger invoking its receivers) are seen through.
+                while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                Application.ReportUnhandled(e);
             }
             this._lastActivity = DateTime.UtcNow;
             return true;
