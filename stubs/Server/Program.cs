@@ -46,13 +46,12 @@ namespace Calneren.Server
                 var root = c.Request.Scheme + "://" + c.Request.Host + c.Request.PathBase + "/Services/Catalog.svc/";
                 var feed = Catalog.Feed(root, path, c.Request.Query["$skiptoken"].FirstOrDefault());
                 c.Response.Headers["DataServiceVersion"] = "2.0;";
-                return feed == null ? Send(c, 404, "text/plain", "Not found")
-                    : Send(c, 200, "application/atom+xml;charset=utf-8", feed.ToString(SaveOptions.DisableFormatting));
+                return feed == null ? Send(c, 404, "text/plain", "Not found") : Send(c, 200, "application/atom+xml;charset=utf-8", feed.ToString(SaveOptions.DisableFormatting));
             });
             app.Run();
         }
 
-        /// <summary>Answers a SOAP 1.1 CalculatePi request with π to the asked digits (0 to 10000), else with a Client fault.</summary>
+        /// <summary>Answers a SOAP 1.1 CalculatePi request with π to the asked digits (0 to 10000), else (not XML either) with a Client fault.</summary>
         private static async Task CalculatePi(HttpContext c)
         {
             var n = -1;
@@ -64,9 +63,7 @@ namespace Calneren.Server
             }
             catch (XmlException)
             {
-                // Not XML: answered with the fault below.
             }
-
             var content = n < 0
                 ? new XElement(Soap + "Fault", new XElement("faultcode", "s:Client"), new XElement("faultstring", "The request holds no CalculatePi with digits from 0 to 10000."))
                 : new XElement(Service + "CalculatePiResponse", new XElement(Service + "CalculatePiResult", PiCalculator.CalculatePi(n)));

@@ -10,9 +10,7 @@ using System.Windows.Navigation;
 
 namespace System.Windows.Navigation
 {
-    /// <summary>
-    /// Loads the content for a navigation target.
-    /// </summary>
+    /// <summary>Loads the content for a navigation target.</summary>
     public interface INavigationContentLoader
     {
         IAsyncResult BeginLoad(Uri targetUri, Uri currentUri, AsyncCallback userCallback, object asyncState);
@@ -24,29 +22,15 @@ namespace System.Windows.Navigation
         LoadResult EndLoad(IAsyncResult asyncResult);
     }
 
-    /// <summary>
-    /// The outcome of a load: content, or an address to go to instead.
-    /// </summary>
+    /// <summary>The outcome of a load: the content.</summary>
     public class LoadResult
     {
-        public LoadResult(object loadedContent)
-        {
-            this.LoadedContent = loadedContent;
-        }
+        public LoadResult(object loadedContent) => this.LoadedContent = loadedContent;
 
-        public LoadResult(Uri redirectUri)
-        {
-            this.RedirectUri = redirectUri;
-        }
-
-        public object LoadedContent { get; private set; }
-
-        public Uri RedirectUri { get; private set; }
+        public object LoadedContent { get; }
     }
 
-    /// <summary>
-    /// The data of Navigated and of a page's OnNavigatedTo / OnNavigatedFrom.
-    /// </summary>
+    /// <summary>The data of Navigated and of a page's OnNavigatedTo / OnNavigatedFrom.</summary>
     public class NavigationEventArgs : EventArgs
     {
         public NavigationEventArgs(object content, Uri uri)
@@ -55,73 +39,35 @@ namespace System.Windows.Navigation
             this.Uri = uri;
         }
 
-        public object Content { get; private set; }
+        public object Content { get; }
 
-        public Uri Uri { get; private set; }
+        public Uri Uri { get; }
     }
 
-    /// <summary>
-    /// The data of Navigating; setting Cancel stops the navigation.
-    /// </summary>
+    /// <summary>The data of Navigating; setting Cancel stops the navigation.</summary>
     public sealed class NavigatingCancelEventArgs : CancelEventArgs
     {
-        internal NavigatingCancelEventArgs(Uri uri)
-        {
-            this.Uri = uri;
-        }
+        internal NavigatingCancelEventArgs(Uri uri) => this.Uri = uri;
 
-        public Uri Uri { get; private set; }
+        public Uri Uri { get; }
     }
 
-    /// <summary>
-    /// The data of NavigationFailed; a failure not marked Handled is thrown.
-    /// </summary>
+    /// <summary>The data of NavigationFailed; a failure not marked Handled is thrown.</summary>
     public sealed class NavigationFailedEventArgs : EventArgs
     {
-        internal NavigationFailedEventArgs(Uri uri, Exception exception)
-        {
-            this.Uri = uri;
-            this.Exception = exception;
-        }
+        internal NavigationFailedEventArgs(Uri uri) => this.Uri = uri;
 
-        public Uri Uri { get; private set; }
-
-        public Exception Exception { get; private set; }
+        public Uri Uri { get; }
 
         public bool Handled { get; set; }
     }
-
-    /// <summary>
-    /// Handlers of the frame's navigation events.
-    /// </summary>
-    public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
-
-    public delegate void NavigatingCancelEventHandler(object sender, NavigatingCancelEventArgs e);
-
-    public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
 }
 
 namespace System.Windows.Controls
 {
-    /// <summary>
-    /// Content that a Frame navigates to.
-    /// </summary>
+    /// <summary>Content that a Frame navigates to; told when the frame arrives at it, and when it leaves.</summary>
     public class Page : UserControl
     {
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(Page), null);
-
-        /// <summary>
-        /// Gets or sets the page's title.
-        /// </summary>
-        public string Title
-        {
-            get { return (string)this.GetValue(TitleProperty); }
-            set { this.SetValue(TitleProperty, value); }
-        }
-
-        /// <summary>
-        /// Called when the frame arrives at this page, and when it leaves it.
-        /// </summary>
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
         {
         }
@@ -130,126 +76,74 @@ namespace System.Windows.Controls
         {
         }
 
-        internal void NavigatedTo(NavigationEventArgs e)
-        {
-            this.OnNavigatedTo(e);
-        }
+        internal void NavigatedTo(NavigationEventArgs e) => this.OnNavigatedTo(e);
 
-        internal void NavigatedFrom(NavigationEventArgs e)
-        {
-            this.OnNavigatedFrom(e);
-        }
+        internal void NavigatedFrom(NavigationEventArgs e) => this.OnNavigatedFrom(e);
     }
 
-    /// <summary>
-    /// Shows the content its ContentLoader loads for an address and keeps a back journal.
-    /// </summary>
+    /// <summary>Shows the content its ContentLoader loads for an address and keeps a back journal.</summary>
     public class Frame : ContentControl
     {
-        public static readonly DependencyProperty ContentLoaderProperty = DependencyProperty.Register("ContentLoader", typeof(INavigationContentLoader), typeof(Frame), null);
-
         private readonly List<Uri> _journal = new List<Uri>();
 
-        public Frame()
-        {
-            this.Loaded += this.OnFrameLoaded;
-        }
+        public Frame() => this.Loaded += this.OnFrameLoaded;
 
-        /// <summary>
-        /// Raised before a navigation (cancellable), after it, and when it fails.
-        /// </summary>
-        public event NavigatingCancelEventHandler Navigating;
+        /// <summary>Raised before a navigation (cancellable), after it, and when it fails.</summary>
+        public event EventHandler<NavigatingCancelEventArgs> Navigating;
 
-        public event NavigatedEventHandler Navigated;
+        public event EventHandler<NavigationEventArgs> Navigated;
 
-        public event NavigationFailedEventHandler NavigationFailed;
+        public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
 
-        /// <summary>
-        /// Gets or sets what loads the content for an address.
-        /// </summary>
-        public INavigationContentLoader ContentLoader
-        {
-            get { return (INavigationContentLoader)this.GetValue(ContentLoaderProperty); }
-            set { this.SetValue(ContentLoaderProperty, value); }
-        }
+        public INavigationContentLoader ContentLoader { get; set; }
 
-        /// <summary>
-        /// Gets the address of the current content, and whether the journal has one to go back to.
-        /// </summary>
+        /// <summary>Gets the address of the current content, and whether the journal has one to go back to.</summary>
         public Uri CurrentSource { get; private set; }
 
-        public bool CanGoBack
-        {
-            get { return this._journal.Count > 0; }
-        }
+        public bool CanGoBack => this._journal.Count > 0;
 
-        /// <summary>
-        /// Navigates to an address; false when cancelled or failed (and handled).
-        /// </summary>
-        public bool Navigate(Uri source)
-        {
-            return this.NavigateCore(source, false);
-        }
+        /// <summary>Navigates to an address, or back to the journal's last one; false when cancelled or failed (and handled).</summary>
+        public bool Navigate(Uri source) => this.NavigateCore(source, false);
 
-        /// <summary>
-        /// Navigates back to the journal's last address.
-        /// </summary>
-        public void GoBack()
-        {
-            if (!this.CanGoBack) throw new InvalidOperationException("There is no entry in the back journal.");
-            this.NavigateCore(this._journal[this._journal.Count - 1], true);
-        }
+        public void GoBack() => this.NavigateCore(this._journal[this._journal.Count - 1], true);
 
         private bool NavigateCore(Uri uri, bool back)
         {
             var navigating = new NavigatingCancelEventArgs(uri);
-            var handler = this.Navigating;
-            if (handler != null) handler(this, navigating);
+            this.Navigating?.Invoke(this, navigating);
             if (navigating.Cancel) return false;
-
-            LoadResult result;
+            object content;
             try
             {
                 var loader = this.ContentLoader;
-                if (loader == null) throw new InvalidOperationException("The frame has no ContentLoader.");
-                result = loader.EndLoad(loader.BeginLoad(uri, this.CurrentSource, r => { }, null));
-                if (result == null || (result.LoadedContent == null && result.RedirectUri == null)) throw new InvalidOperationException("No content was loaded for '" + uri + "'.");
+                content = loader.EndLoad(loader.BeginLoad(uri, this.CurrentSource, r => { }, null))?.LoadedContent ?? throw new InvalidOperationException("No content was loaded for '" + uri + "'.");
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var failed = new NavigationFailedEventArgs(uri, e);
-                var failedHandler = this.NavigationFailed;
-                if (failedHandler != null) failedHandler(this, failed);
+                var failed = new NavigationFailedEventArgs(uri);
+                this.NavigationFailed?.Invoke(this, failed);
                 if (!failed.Handled) throw;
                 return false;
             }
-            if (result.RedirectUri != null) return this.NavigateCore(result.RedirectUri, back);
-
-            var args = new NavigationEventArgs(result.LoadedContent, uri);
-            var old = this.Content as Page;
-            if (old != null) old.NavigatedFrom(args);
-            this.Content = result.LoadedContent;
+            var args = new NavigationEventArgs(content, uri);
+            (this.Content as Page)?.NavigatedFrom(args);
+            this.Content = content;
             if (back) this._journal.RemoveAt(this._journal.Count - 1);
             else if (this.CurrentSource != null) this._journal.Add(this.CurrentSource);
             this.CurrentSource = uri;
-            if (HtmlPage.Window.JournalFrame == this && uri != null) HtmlPage.Window.CurrentBookmark = uri.OriginalString;
-            var navigated = this.Navigated;
-            if (navigated != null) navigated(this, args);
-            var page = result.LoadedContent as Page;
-            if (page != null) page.NavigatedTo(args);
+            if (HtmlPage.Window.JournalFrame == this) HtmlPage.Window.CurrentBookmark = uri.OriginalString;
+            this.Navigated?.Invoke(this, args);
+            (content as Page)?.NavigatedTo(args);
             return true;
         }
 
-        /// <summary>
-        /// Ties the first frame loaded under RootVisual to the browser and follows a bookmark the
-        /// browser already has (a deep link).
-        /// </summary>
+        /// <summary>Ties the first frame loaded under RootVisual to the browser and follows a bookmark it already has (a deep link).</summary>
         private void OnFrameLoaded(object sender, RoutedEventArgs e)
         {
             var window = HtmlPage.Window;
             FrameworkElement top = this;
-            while (top.Parent is FrameworkElement) top = (FrameworkElement)top.Parent;
-            if (window.JournalFrame != null || Application.Current == null || Application.Current.RootVisual != top) return;
+            while (top.Parent is FrameworkElement parent) top = parent;
+            if (window.JournalFrame != null || Application.Current?.RootVisual != top) return;
             window.JournalFrame = this;
             if (!string.IsNullOrEmpty(window.CurrentBookmark)) this.Navigate(new Uri(window.CurrentBookmark, UriKind.Relative));
         }

@@ -13,31 +13,19 @@ using System.Windows.Interop;
 
 namespace System.Net
 {
-    /// <summary>
-    /// Handles WebClient.OpenReadCompleted.
-    /// </summary>
+    /// <summary>Handles WebClient.OpenReadCompleted.</summary>
     public delegate void OpenReadCompletedEventHandler(object sender, OpenReadCompletedEventArgs e);
 
-    /// <summary>
-    /// Handles WebClient.DownloadProgressChanged.
-    /// </summary>
+    /// <summary>Handles WebClient.DownloadProgressChanged.</summary>
     public delegate void DownloadProgressChangedEventHandler(object sender, DownloadProgressChangedEventArgs e);
 
-    /// <summary>
-    /// The outcome of OpenReadAsync.
-    /// </summary>
+    /// <summary>The outcome of OpenReadAsync: Error, or the body at position 0 as Result (which throws when the download failed).</summary>
     public class OpenReadCompletedEventArgs : AsyncCompletedEventArgs
     {
         private readonly Stream _result;
 
-        internal OpenReadCompletedEventArgs(Stream result, Exception error, bool cancelled, object userState) : base(error, cancelled, userState)
-        {
-            this._result = result;
-        }
+        internal OpenReadCompletedEventArgs(Stream result, Exception error) : base(error, false, null) => this._result = result;
 
-        /// <summary>
-        /// Gets the downloaded body, at position 0; throws when the download failed or was cancelled.
-        /// </summary>
         public Stream Result
         {
             get
@@ -48,75 +36,34 @@ namespace System.Net
         }
     }
 
-    /// <summary>
-    /// How far a download has got.
-    /// </summary>
+    /// <summary>How far a download has got: bytes received, and the body's length (-1 when the server did not say).</summary>
     public class DownloadProgressChangedEventArgs : ProgressChangedEventArgs
     {
-        internal DownloadProgressChangedEventArgs(long received, long total, object userState)
-            : base(total > 0 ? (int)(received * 100 / total) : 0, userState)
+        internal DownloadProgressChangedEventArgs(long received, long total, object userState) : base(total > 0 ? (int)(received * 100 / total) : 0, userState)
         {
             this.BytesReceived = received;
             this.TotalBytesToReceive = total;
         }
 
-        /// <summary>
-        /// Gets the number of bytes received so far.
-        /// </summary>
-        public long BytesReceived { get; private set; }
+        public long BytesReceived { get; }
 
-        /// <summary>
-        /// Gets the length of the body, or -1 when the server did not say.
-        /// </summary>
-        public long TotalBytesToReceive { get; private set; }
+        public long TotalBytesToReceive { get; }
     }
 
-    /// <summary>
-    /// Downloads resources over HTTP, one request at a time.
-    /// </summary>
+    /// <summary>Downloads resources over HTTP.</summary>
     public class WebClient
     {
         private static readonly HttpClient http = new HttpClient();
-
-        public WebClient()
-        {
-            var source = SilverlightHost.Current.Source;
-            this.BaseAddress = source == null ? string.Empty : source.ToString();
-        }
-
-        /// <summary>
-        /// Gets or sets the address relative addresses resolve against (the XAP's, by default).
-        /// </summary>
-        public string BaseAddress { get; set; }
-
-        /// <summary>
-        /// Gets a value telling whether a request is in progress.
-        /// </summary>
-        public bool IsBusy { get; private set; }
 
         public event OpenReadCompletedEventHandler OpenReadCompleted;
 
         public event DownloadProgressChangedEventHandler DownloadProgressChanged;
 
-        /// <summary>
-        /// Starts downloading the resource at the address.
-        /// </summary>
+        /// <summary>Starts the download; the events run on the caller's context (the UI thread), which counts it outstanding until done.</summary>
         public void OpenReadAsync(Uri address)
         {
-            this.OpenReadAsync(address, null);
-        }
-
-        /// <summary>
-        /// Starts downloading the resource at the address; the events run on the caller's context
-        /// (the UI thread), which counts the download as outstanding until it completes.
-        /// </summary>
-        public void OpenReadAsync(Uri address, object userToken)
-        {
-            if (address == null) throw new ArgumentNullException("address");
-            if (this.IsBusy) throw new NotSupportedException("WebClient does not support concurrent I/O operations.");
-            var uri = this.Resolve(address);
+            var uri = Resolve(address);
             var context = SynchronizationContext.Current ?? Deployment.Current.Dispatcher.Context;
-            this.IsBusy = true;
             context.OperationStarted();
             Task.Run(async () =>
             {
@@ -126,10 +73,7 @@ namespace System.Net
                 {
                     using (var response = await http.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead))
                     {
-                        if (!response.IsSuccessStatusCode)
-                        {
-                            throw new WebException("The remote server returned an error: " + response.StatusCode + ".", null, WebExceptionStatus.ProtocolError, null);
-                        }
+                        if (!response.IsSuccessStatusCode) throw new WebException("The remote server returned an error: " + response.StatusCode + ".", null, WebExceptionStatus.ProtocolError, null);
                         var total = response.Content.Headers.ContentLength ?? -1;
                         var buffer = new byte[65536];
                         body = new MemoryStream();
@@ -139,7 +83,7 @@ namespace System.Net
                             while ((read = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
                             {
                                 body.Write(buffer, 0, read);
-                                var args = new DownloadProgressChangedEventArgs(body.Length, total, userToken);
+                                var args = new DownloadProgressChangedEventArgs(body.Length, total, null);
                                 context.Post(_ => this.DownloadProgressChanged?.Invoke(this, args), null);
                             }
                         }
@@ -149,27 +93,19 @@ namespace System.Net
                 catch (Exception e)
                 {
                     error = e as WebException ?? new WebException(e.Message, e);
-                    body = null;
                 }
-                var done = new OpenReadCompletedEventArgs(body, error, false, userToken);
-                context.Post(_ =>
-                {
-                    this.IsBusy = false;
-                    this.OpenReadCompleted?.Invoke(this, done);
-                }, null);
+                var done = new OpenReadCompletedEventArgs(body, error);
+                context.Post(_ => this.OpenReadCompleted?.Invoke(this, done), null);
                 context.OperationCompleted();
             });
         }
 
-        /// <summary>
-        /// Makes the address absolute. On Unix "/x" given as RelativeOrAbsolute parses as a file
-        /// path; here it means an address on the site, as it did in the browser.
-        /// </summary>
-        private Uri Resolve(Uri address)
+        /// <summary>Makes the address absolute against the XAP's ("/x", on Unix a file path, is on the site).</summary>
+        private static Uri Resolve(Uri address)
         {
             if (address.IsAbsoluteUri && !(address.IsFile && address.OriginalString.StartsWith("/"))) return address;
-            if (string.IsNullOrEmpty(this.BaseAddress)) throw new InvalidOperationException("A relative address needs a base address.");
-            return new Uri(new Uri(this.BaseAddress), new Uri(address.OriginalString, UriKind.Relative));
+            var source = SilverlightHost.Current.Source ?? throw new InvalidOperationException("A relative address needs a base address.");
+            return new Uri(source, new Uri(address.OriginalString, UriKind.Relative));
         }
     }
 }
