@@ -51,7 +51,7 @@ namespace Calneren.Server
             app.Run();
         }
 
-        /// <summary>Answers a SOAP 1.1 CalculatePi request with π to the asked digits (0 to 10000), else (not XML either) with a Client fault.</summary>
+        /// <summary>Answers a SOAP 1.1 CalculatePi request with π to the asked digits, else (not XML either) with a Client fault.</summary>
         private static async Task CalculatePi(HttpContext c)
         {
             var n = -1;
@@ -59,13 +59,13 @@ namespace Calneren.Server
             {
                 var digits = (await XDocument.LoadAsync(c.Request.Body, LoadOptions.None, c.RequestAborted)).Root
                     .Element(Soap + "Body")?.Element(Service + "CalculatePi")?.Elements().FirstOrDefault(e => e.Name.LocalName == "digits");
-                n = int.TryParse(digits?.Value, NumberStyles.None, CultureInfo.InvariantCulture, out var d) && d <= 10000 ? d : -1;
+                n = int.TryParse(digits?.Value, NumberStyles.None, CultureInfo.InvariantCulture, out var d) ? d : -1;
             }
             catch (XmlException)
             {
             }
             var content = n < 0
-                ? new XElement(Soap + "Fault", new XElement("faultcode", "s:Client"), new XElement("faultstring", "The request holds no CalculatePi with digits from 0 to 10000."))
+                ? new XElement(Soap + "Fault", new XElement("faultcode", "s:Client"), new XElement("faultstring", "The request holds no CalculatePi with a count of digits."))
                 : new XElement(Service + "CalculatePiResponse", new XElement(Service + "CalculatePiResult", PiCalculator.CalculatePi(n)));
             var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", content));
             await Send(c, n < 0 ? 500 : 200, "text/xml; charset=utf-8", envelope.ToString(SaveOptions.DisableFormatting));
