@@ -15,12 +15,12 @@ namespace Calneren.Server
         private static readonly XNamespace A = "http://www.w3.org/2005/Atom";
         private static readonly XNamespace D = "http://schemas.microsoft.com/ado/2007/08/dataservices";
         private static readonly XNamespace M = D.NamespaceName + "/metadata";
+        private static readonly IEnumerable<XElement> genres = XElement.Load(Path.Combine(AppContext.BaseDirectory, "Catalog.xml")).Elements("Genre").ToList();
 
         /// <summary>Returns the feed root + path for "Genres" or "Genres('X')/Titles" (empty for an unknown genre), else null; skipToken is as sent ('key').</summary>
         public static XElement Feed(string root, string path, string skipToken)
         {
             var match = Regex.Match(path, @"^Genres(\('(.*)'\)/Titles)?$");
-            var genres = XElement.Load(Path.Combine(AppContext.BaseDirectory, "Catalog.xml")).Elements("Genre");
             if (!match.Groups[1].Success)
             {
                 return match.Success ? Build(root, "Genres", null, genres.Select(g => Get(g, "Name")).Select(n => Entry(root, "Genre", n, new[] { Prop("Name", n) },

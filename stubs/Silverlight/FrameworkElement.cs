@@ -126,16 +126,24 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// Gets a value telling whether the element is under RootVisual or an open ChildWindow.
+        /// Gets the top of the element's logical tree.
         /// </summary>
-        internal bool IsLive
+        internal FrameworkElement Root
         {
             get
             {
                 FrameworkElement top = this;
                 while (top.Parent is FrameworkElement) top = (FrameworkElement)top.Parent;
-                return (Application.Current != null && Application.Current.RootVisual == top) || ChildWindow.OpenWindows.Contains(top);
+                return top;
             }
+        }
+
+        /// <summary>
+        /// Gets a value telling whether the element is under RootVisual or an open ChildWindow.
+        /// </summary>
+        internal bool IsLive
+        {
+            get { return (Application.Current != null && Application.Current.RootVisual == this.Root) || ChildWindow.OpenWindows.Contains(this.Root); }
         }
 
         /// <summary>

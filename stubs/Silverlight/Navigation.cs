@@ -141,9 +141,7 @@ namespace System.Windows.Controls
         private void OnFrameLoaded(object sender, RoutedEventArgs e)
         {
             var window = HtmlPage.Window;
-            FrameworkElement top = this;
-            while (top.Parent is FrameworkElement parent) top = parent;
-            if (window.JournalFrame != null || Application.Current?.RootVisual != top) return;
+            if (window.JournalFrame != null || Application.Current?.RootVisual != this.Root) return;
             window.JournalFrame = this;
             if (!string.IsNullOrEmpty(window.CurrentBookmark)) this.Navigate(new Uri(window.CurrentBookmark, UriKind.Relative));
         }

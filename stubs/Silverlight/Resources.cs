@@ -33,7 +33,7 @@ namespace System.Windows
         /// <summary>The XAP the plug-in started, set by the host; plain relative addresses are read from it.</summary>
         internal static StreamResourceInfo ApplicationPackage;
 
-        /// <summary>Reads the named file out of a zip package, or "/Assembly;component/path" from that assembly's resources (else the package's); null when none.</summary>
+        /// <summary>Reads the named file out of a zip package; null when none.</summary>
         internal static StreamResourceInfo Open(StreamResourceInfo zip, Uri uri)
         {
             var name = uri.OriginalString.Replace('\\', '/').TrimStart('/');
@@ -50,6 +50,7 @@ namespace System.Windows
             return new StreamResourceInfo(copy, null);
         }
 
+        /// <summary>Reads "/Assembly;component/path" from that assembly's resources, else the file from the application's package; null when none.</summary>
         internal static StreamResourceInfo Open(Uri uri)
         {
             var text = uri.OriginalString.Replace('\\', '/');
