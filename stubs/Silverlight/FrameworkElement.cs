@@ -1,7 +1,7 @@
 /*
  * Stand-in for Silverlight's element tree: UIElement and FrameworkElement with Parent, names,
  * DataContext inherited from the parent, Loaded when an element joins the live tree (under
- * RootVisual or an open ChildWindow), focus events and bindings.
+ * RootVisual or an open ChildWindow), Visibility, focus events and bindings.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -12,10 +12,21 @@ using System.Windows.Input;
 namespace System.Windows
 {
     /// <summary>
+    /// Whether an element is shown.
+    /// </summary>
+    public enum Visibility
+    {
+        Visible,
+        Collapsed
+    }
+
+    /// <summary>
     /// The base of every visual element.
     /// </summary>
     public class UIElement : DependencyObject
     {
+        public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement), null);
+
         private static UIElement focused;
 
         /// <summary>
@@ -32,6 +43,15 @@ namespace System.Windows
         /// Raised when the left mouse button is released over the element.
         /// </summary>
         public event MouseButtonEventHandler MouseLeftButtonUp;
+
+        /// <summary>
+        /// Gets or sets whether the element is shown.
+        /// </summary>
+        public Visibility Visibility
+        {
+            get { return (Visibility)this.GetValue(VisibilityProperty); }
+            set { this.SetValue(VisibilityProperty, value); }
+        }
 
         internal static UIElement Focused
         {

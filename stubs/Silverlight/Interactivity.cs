@@ -1,11 +1,18 @@
 /*
- * Stand-in for Blend's Interaction triggers (System.Windows.Interactivity), which are not served:
- * an EventTrigger runs its actions when its element raises the named event, and
- * InvokeCommandAction runs the command that CommandName names on the element's DataContext.
+ * Stand-in for Blend's Interaction triggers (System.Windows.Interactivity) and its DataTrigger and
+ * GoToStateAction (Microsoft.Expression.Interactions), which are not served: an EventTrigger runs
+ * its actions when its element raises the named event, a DataTrigger when its binding's value
+ * equals Value; InvokeCommandAction runs the command that CommandName names on the element's
+ * DataContext, and GoToStateAction moves the element to the visual state StateName.
  */
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Interactivity;
 using System.Windows.Markup;
 
 namespace System.Windows.Interactivity
@@ -35,7 +42,7 @@ namespace System.Windows.Interactivity
     /// <summary>
     /// The triggers of one element; each is attached to it when added.
     /// </summary>
-    public class TriggerCollection : Collection<EventTrigger>
+    public class TriggerCollection : Collection<TriggerBase>
     {
         private readonly DependencyObject _owner;
 
@@ -44,7 +51,7 @@ namespace System.Windows.Interactivity
             this._owner = owner;
         }
 
-        protected override void InsertItem(int index, EventTrigger item)
+        protected override void InsertItem(int index, TriggerBase item)
         {
             base.InsertItem(index, item);
             item.Attach(this._owner);
@@ -52,25 +59,49 @@ namespace System.Windows.Interactivity
     }
 
     /// <summary>
-    /// Runs its actions when the element raises the event named EventName.
+    /// A trigger: runs its actions on its element when it fires.
     /// </summary>
     [ContentProperty("Actions")]
-    public class EventTrigger : DependencyObject
+    public abstract class TriggerBase : DependencyObject
     {
-        private DependencyObject _element;
-
-        public EventTrigger()
+        protected TriggerBase()
         {
-            this.Actions = new Collection<InvokeCommandAction>();
+            this.Actions = new Collection<TriggerAction>();
         }
 
+        public Collection<TriggerAction> Actions { get; private set; }
+
+        internal DependencyObject AssociatedObject { get; private set; }
+
+        internal virtual void Attach(DependencyObject element)
+        {
+            this.AssociatedObject = element;
+        }
+
+        internal void InvokeActions()
+        {
+            foreach (var action in this.Actions) action.Invoke(this.AssociatedObject);
+        }
+    }
+
+    /// <summary>
+    /// An action that a trigger runs on its element.
+    /// </summary>
+    public abstract class TriggerAction : DependencyObject
+    {
+        internal abstract void Invoke(DependencyObject element);
+    }
+
+    /// <summary>
+    /// Runs its actions when the element raises the event named EventName.
+    /// </summary>
+    public class EventTrigger : TriggerBase
+    {
         public string EventName { get; set; }
 
-        public Collection<InvokeCommandAction> Actions { get; private set; }
-
-        internal void Attach(DependencyObject element)
+        internal override void Attach(DependencyObject element)
         {
-            this._element = element;
+            base.Attach(element);
             var e = element.GetType().GetEvent(this.EventName);
             var handler = typeof(EventTrigger).GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance);
             e.AddEventHandler(element, Delegate.CreateDelegate(e.EventHandlerType, this, handler));
@@ -78,25 +109,82 @@ namespace System.Windows.Interactivity
 
         private void OnEvent(object sender, EventArgs e)
         {
-            foreach (var action in this.Actions) action.Invoke(this._element);
+            this.InvokeActions();
         }
     }
 
     /// <summary>
     /// Runs the command named CommandName on the element's DataContext.
     /// </summary>
-    public class InvokeCommandAction : DependencyObject
+    public class InvokeCommandAction : TriggerAction
     {
         public string CommandName { get; set; }
 
         public object CommandParameter { get; set; }
 
-        internal void Invoke(DependencyObject element)
+        internal override void Invoke(DependencyObject element)
         {
             var context = ((FrameworkElement)element).DataContext;
             var property = context == null ? null : context.GetType().GetProperty(this.CommandName);
             var command = property == null ? null : property.GetValue(context) as ICommand;
             if (command != null && command.CanExecute(this.CommandParameter)) command.Execute(this.CommandParameter);
+        }
+    }
+}
+
+namespace Microsoft.Expression.Interactivity.Core
+{
+    /// <summary>
+    /// Runs its actions when its binding's value, read on the element's DataContext, equals Value:
+    /// when attached, when the element loads or takes another DataContext, and on every change.
+    /// </summary>
+    public class DataTrigger : TriggerBase
+    {
+        private INotifyPropertyChanged _source;
+
+        public Binding Binding { get; set; }
+
+        public object Value { get; set; }
+
+        internal override void Attach(DependencyObject element)
+        {
+            base.Attach(element);
+            var framework = (FrameworkElement)element;
+            framework.Loaded += (s, e) => this.Evaluate();
+            framework.ValueChanged += dp => { if (dp == FrameworkElement.DataContextProperty) this.Evaluate(); };
+            this.Evaluate();
+        }
+
+        private void Evaluate()
+        {
+            var context = ((FrameworkElement)this.AssociatedObject).DataContext;
+            if (context != this._source)
+            {
+                if (this._source != null) this._source.PropertyChanged -= this.OnSourceChanged;
+                this._source = context as INotifyPropertyChanged;
+                if (this._source != null) this._source.PropertyChanged += this.OnSourceChanged;
+            }
+            var property = context == null ? null : context.GetType().GetProperty(this.Binding.Path.Path);
+            var value = property == null ? null : property.GetValue(context);
+            if (value != null && Equals(value, BindingExpression.Convert(this.Value, value.GetType()))) this.InvokeActions();
+        }
+
+        private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == this.Binding.Path.Path) this.Evaluate();
+        }
+    }
+
+    /// <summary>
+    /// Moves the element to the visual state named StateName.
+    /// </summary>
+    public class GoToStateAction : TriggerAction
+    {
+        public string StateName { get; set; }
+
+        internal override void Invoke(DependencyObject element)
+        {
+            VisualStateManager.GoToState((Control)element, this.StateName, true);
         }
     }
 }

@@ -76,6 +76,7 @@ namespace System.Windows.Interop
                 text.Append(' ').Append(name).Append('=').Append(value is string ? "\"" + shown + "\"" : shown);
             }
             if (node is ItemsControl items) text.Append(" items=").Append(items.Items.Count);
+            if ((node as UIElement)?.Visibility == Visibility.Collapsed) text.Append(" Visibility=Collapsed");
             if (element?.Errors.Count > 0) text.Append(" errors=\"").Append(OneLine(string.Join("; ", element.Errors))).Append('"');
             text.Append('\n');
             IEnumerable<DependencyObject> children = element?.LogicalChildren ?? Enumerable.Empty<FrameworkElement>();

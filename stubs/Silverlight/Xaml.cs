@@ -52,7 +52,7 @@ namespace System.Windows.Markup
     internal sealed class XamlBuilder
     {
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
-        private static readonly string[] DefaultNamespaces = { "System.Windows.Controls", "System.Windows", "System.Windows.Controls.Primitives" };
+        private static readonly string[] DefaultNamespaces = { "System.Windows.Controls", "System.Windows", "System.Windows.Controls.Primitives", "System.Windows.Media.Animation" };
 
         internal readonly Assembly Assembly;
         internal readonly object EventRoot;
@@ -112,10 +112,12 @@ namespace System.Windows.Markup
             return obj;
         }
 
-        /// <summary>Applies an attribute: x:Name or Name, an event handled by the root's method, or a property; others are ignored.</summary>
+        /// <summary>Applies an attribute: x:Name or Name, an event handled by the root's method, or a property (Owner.Name for an attached one); others are ignored.</summary>
         private void Attribute(object obj, XAttribute a)
         {
             var name = a.Name.LocalName;
+            int dot = name.IndexOf('.');
+            var owner = dot < 0 ? null : this.ResolveType(a.Parent.GetDefaultNamespace() + name.Substring(0, dot));
             if (a.IsNamespaceDeclaration || (a.Name.Namespace != XNamespace.None && a.Name != X + "Name")) return;
             try
             {
@@ -130,7 +132,7 @@ namespace System.Windows.Markup
                     var method = this.EventRoot.GetType().GetMethod(a.Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     ev.AddEventHandler(obj, Delegate.CreateDelegate(ev.EventHandlerType, this.EventRoot, method));
                 }
-                else if (ev == null && Member.Find(obj, null, name) is Member m)
+                else if (ev == null && (dot < 0 || owner != null) && Member.Find(obj, owner, name.Substring(dot + 1)) is Member m)
                 {
                     this.Assign(obj, m, a.Value.StartsWith("{") ? ParseBinding(a.Value) : a.Value);
                 }

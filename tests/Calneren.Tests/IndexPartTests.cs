@@ -115,11 +115,13 @@ namespace Calneren.Tests
         }
 
         [Fact]
-        public void The_check_box_sets_IsContactable()
+        public void The_data_triggers_show_the_contact_methods_only_while_contactable()
         {
             using (var session = this._browser.OpenShell("#/sample/usercontrol/VisualStateManagerWithDataTriggerSample"))
             {
-                Assert.Contains("CheckBox#IsContactable Content=\"Is Contactable\" IsChecked=True\n      TextBlock Text=\"True\"", session.Send("click IsContactable"));
+                Assert.Contains("ListBox#ContactMethods SelectedIndex=-1 items=3 Visibility=Collapsed\n", session.Screen);
+                Assert.Contains("ListBox#ContactMethods SelectedIndex=-1 items=3\n", session.Send("click IsContactable"));
+                Assert.Contains("ListBox#ContactMethods SelectedIndex=-1 items=3 Visibility=Collapsed\n", session.Send("click IsContactable"));
             }
         }
 

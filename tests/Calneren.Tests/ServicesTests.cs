@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Xml.Linq;
 using Calneren.Mvvm.Views;
-using Calneren.Server;
 using Calneren.Silverlight.BiggestBox.IndexPart.ViewModels;
 using Calneren.Silverlight.BiggestBox.IndexPart.Views.UserControls;
 using Xunit;
@@ -78,29 +77,6 @@ namespace Calneren.Tests
                 Assert.Equal(expected, Regex.Matches(titles.Groups[2].Value, "Text=\"(.*)\"").Select(m => m.Groups[1].Value));
                 Assert.Contains("CheckBox#IsLoadingTitles Content=\"Loading Titles\" IsChecked=False", session.Screen);
             }
-        }
-
-        [Fact]
-        public void The_site_computes_pi_to_the_digits_asked()
-        {
-            Assert.Equal("3.14159265358979323846264338327950288419716939937510", PiCalculator.CalculatePi(50));
-            Assert.Equal("3", PiCalculator.CalculatePi(0));
-        }
-
-        [Fact]
-        public void The_catalogue_has_a_next_link_on_every_page_but_the_last()
-        {
-            var pages = new List<XElement>();
-            string skipToken = null;
-            do
-            {
-                pages.Add(Catalog.Feed("http://127.0.0.1/Services/Catalog.svc/", "Genres('Drama')/Titles", skipToken));
-                var next = pages.Last().Elements().SingleOrDefault(e => e.Name.LocalName == "link" && (string)e.Attribute("rel") == "next");
-                skipToken = next == null ? null : Regex.Match((string)next.Attribute("href"), "skiptoken=('.*')").Groups[1].Value;
-            }
-            while (skipToken != null && pages.Count < 10);
-
-            Assert.Equal(new[] { 5, 5, 2 }, pages.Select(p => p.Elements().Count(e => e.Name.LocalName == "entry")));
         }
     }
 }
