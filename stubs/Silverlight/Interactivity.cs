@@ -6,7 +6,6 @@
  * DataContext, and GoToStateAction moves the element to the visual state StateName.
  */
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -135,12 +134,17 @@ namespace System.Windows.Interactivity
 namespace Microsoft.Expression.Interactivity.Core
 {
     /// <summary>
-    /// Runs its actions when its binding's value, read on the element's DataContext, equals Value:
-    /// when attached, when the element loads or takes another DataContext, and on every change.
+    /// Runs its actions when its binding's value, bound on the element as any binding is, equals
+    /// Value: whenever that value changes, and when the element loads.
     /// </summary>
     public class DataTrigger : TriggerBase
     {
-        private INotifyPropertyChanged _source;
+        private readonly DependencyProperty _boundValueProperty;
+
+        public DataTrigger()
+        {
+            this._boundValueProperty = DependencyProperty.RegisterAttached("BoundValue", typeof(object), typeof(DataTrigger), new PropertyMetadata((d, e) => this.Evaluate()));
+        }
 
         public Binding Binding { get; set; }
 
@@ -151,27 +155,13 @@ namespace Microsoft.Expression.Interactivity.Core
             base.Attach(element);
             var framework = (FrameworkElement)element;
             framework.Loaded += (s, e) => this.Evaluate();
-            framework.ValueChanged += dp => { if (dp == FrameworkElement.DataContextProperty) this.Evaluate(); };
-            this.Evaluate();
+            framework.SetBinding(this._boundValueProperty, this.Binding);
         }
 
         private void Evaluate()
         {
-            var context = ((FrameworkElement)this.AssociatedObject).DataContext;
-            if (context != this._source)
-            {
-                if (this._source != null) this._source.PropertyChanged -= this.OnSourceChanged;
-                this._source = context as INotifyPropertyChanged;
-                if (this._source != null) this._source.PropertyChanged += this.OnSourceChanged;
-            }
-            var property = context == null ? null : context.GetType().GetProperty(this.Binding.Path.Path);
-            var value = property == null ? null : property.GetValue(context);
+            var value = this.AssociatedObject.GetValue(this._boundValueProperty);
             if (value != null && Equals(value, BindingExpression.Convert(this.Value, value.GetType()))) this.InvokeActions();
-        }
-
-        private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == this.Binding.Path.Path) this.Evaluate();
         }
     }
 

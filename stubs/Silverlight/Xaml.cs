@@ -100,8 +100,7 @@ namespace System.Windows.Markup
                     content.Add(node);
                     continue;
                 }
-                var owner = this.ResolveType(child.Name.Namespace + child.Name.LocalName.Substring(0, dot));
-                var m = owner == null ? null : Member.Find(obj, owner, child.Name.LocalName.Substring(dot + 1));
+                var m = this.FindMember(obj, child.Name.Namespace, child.Name.LocalName);
                 if (m != null) this.Fill(obj, m, child.Elements().Any() ? child.Elements().ToList<XObject>() : child.Nodes().OfType<XText>().Where(t => !string.IsNullOrWhiteSpace(t.Value)).ToList<XObject>(), child);
             }
             if (content.Count == 0) return obj;
@@ -116,8 +115,6 @@ namespace System.Windows.Markup
         private void Attribute(object obj, XAttribute a)
         {
             var name = a.Name.LocalName;
-            int dot = name.IndexOf('.');
-            var owner = dot < 0 ? null : this.ResolveType(a.Parent.GetDefaultNamespace() + name.Substring(0, dot));
             if (a.IsNamespaceDeclaration || (a.Name.Namespace != XNamespace.None && a.Name != X + "Name")) return;
             try
             {
@@ -132,7 +129,7 @@ namespace System.Windows.Markup
                     var method = this.EventRoot.GetType().GetMethod(a.Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     ev.AddEventHandler(obj, Delegate.CreateDelegate(ev.EventHandlerType, this.EventRoot, method));
                 }
-                else if (ev == null && (dot < 0 || owner != null) && Member.Find(obj, owner, name.Substring(dot + 1)) is Member m)
+                else if (ev == null && this.FindMember(obj, a.Parent.GetDefaultNamespace(), name) is Member m)
                 {
                     this.Assign(obj, m, a.Value.StartsWith("{") ? ParseBinding(a.Value) : a.Value);
                 }
@@ -141,6 +138,14 @@ namespace System.Windows.Markup
             {
                 throw Error(a, "Cannot set " + obj.GetType().Name + "." + name + " to '" + a.Value + "'", ex);
             }
+        }
+
+        /// <summary>Finds the place a XAML name gives: Name on the object, or Owner.Name (the owner type's property, or its attached one); null if none.</summary>
+        private Member FindMember(object obj, XNamespace ns, string name)
+        {
+            int dot = name.IndexOf('.');
+            var owner = dot < 0 ? null : this.ResolveType(ns + name.Substring(0, dot));
+            return dot >= 0 && owner == null ? null : Member.Find(obj, owner, name.Substring(dot + 1));
         }
 
         /// <summary>Puts children (elements or text) into a property: added if its value is a list, else set.</summary>
