@@ -1,4 +1,9 @@
 using System;
+using System.Windows;
+using GalaSoft.MvvmLight.Messaging;
+using Calneren.Silverlight.BiggestBox.Models;
+using Calneren.Silverlight.BiggestBox.ViewModels;
+using Calneren.Silverlight.BiggestBox.Views;
 using Xunit;
 
 namespace Calneren.Tests
@@ -6,6 +11,7 @@ namespace Calneren.Tests
     /// <summary>
     /// The shell (002) composed by the loader: header, frame, footer, and the ClientView's rules.
     /// </summary>
+    [Collection("InProcess")]
     public class ShellTests : IClassFixture<Browser>
     {
         readonly Browser _browser;
@@ -28,6 +34,15 @@ namespace Calneren.Tests
                 Assert.DoesNotContain("Looking for", session.Screen);
                 Assert.Contains("FooterView", session.Screen);
             }
+
+            new Application();
+            Exception error = null;
+            Application.Current.UnhandledException += (s, e) => error = e.ExceptionObject;
+            var model = new HeaderViewModel();
+            Messenger.Default.Send(new GenericMessage<ClientSettings>(new ClientSettings { JsonHeader = new Uri(this._browser.Site + "/Services/Catalog.svc/Genres") }));
+            Deployment.Current.Dispatcher.RunUntilIdle(TimeSpan.FromSeconds(30));
+            Assert.Null(error);
+            Assert.Equal("Loading…", model.Title);
         }
 
         [Fact]
@@ -38,6 +53,8 @@ namespace Calneren.Tests
                 Assert.StartsWith("bookmark: /nowhere\n", session.Screen);
                 Assert.Contains("window:\nErrorChildWindow Title=\"Error\"\n  StackPanel\n    TextBlock#ErrorUri Text=\"/nowhere\"", session.Screen);
             }
+
+            Assert.False(new ClientView().NavigationFrame.Navigate(null));
         }
 
         [Fact]

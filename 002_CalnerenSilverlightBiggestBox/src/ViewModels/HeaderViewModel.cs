@@ -7,6 +7,7 @@ using Calneren.Models;
 using Calneren.Silverlight.BiggestBox.Models;
 using System;
 using System.Net;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Windows.Input;
 
@@ -65,7 +66,14 @@ namespace Calneren.Silverlight.BiggestBox.ViewModels
                         var json = new DataContractJsonSerializer(typeof(HostServer));
                         // A payload that does not deserialize to HostServer yields null here,
                         // which also leaves the placeholders in place.
-                        var serverInfo = json.ReadObject(args.Result) as HostServer;
+                        HostServer serverInfo = null;
+                        try
+                        {
+                            serverInfo = json.ReadObject(args.Result) as HostServer;
+                        }
+                        catch (SerializationException)
+                        {
+                        }
                         if (serverInfo != null)
                         {
                             this.ServerName = serverInfo.ServerName;

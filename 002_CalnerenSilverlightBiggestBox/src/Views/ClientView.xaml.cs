@@ -19,7 +19,8 @@ namespace Calneren.Silverlight.BiggestBox.Views
     public partial class ClientView : UserControl, INavigationFrame
     {
         /// <summary>
-        /// Set only while the frame has accepted a navigation and has not yet raised Navigated.
+        /// Set only while the frame has accepted a navigation and has not yet raised Navigated or
+        /// NavigationFailed.
         /// </summary>
         private bool _isNavigating;
         private bool _isApplicationComposed;
@@ -54,8 +55,7 @@ namespace Calneren.Silverlight.BiggestBox.Views
             };
             this.IndexFrame.Navigating += (s, args) =>
             {
-                // A null target is cancelled here, but the uncomposed branch below still reads its
-                // OriginalString.
+                // A null target is cancelled here, and is not kept by the uncomposed branch below.
                 if (args.Uri == null)
                     args.Cancel = true;
 
@@ -65,7 +65,7 @@ namespace Calneren.Silverlight.BiggestBox.Views
                 {
                     this._cachedTargetUri = null;
                 }
-                else
+                else if (args.Uri != null)
                 {
                     this._cachedTargetUri = new Uri("#" + args.Uri.OriginalString, UriKind.Relative);
                     args.Cancel = true;
@@ -78,6 +78,7 @@ namespace Calneren.Silverlight.BiggestBox.Views
                 // Marking the failure handled keeps it from reaching the application as an
                 // unhandled exception; an error window is shown instead.
                 args.Handled = true;
+                this._isNavigating = false;
                 var error = new ErrorChildWindow(args.Uri, null);
                 error.Show();
             };
