@@ -53,15 +53,16 @@ namespace Calneren.Tests
         }
 
         [Fact]
-        public void With_the_site_stopped_the_failed_Pi_result_is_reported_to_the_page()
+        public void With_the_site_stopped_the_failed_Pi_call_shows_its_error_and_ends()
         {
             var browser = new Browser();
             using (var session = browser.OpenShell("#/sample/usercontrol/PiNumberSample"))
             {
                 browser.Dispose();
                 var screen = session.Send("click CalculatePi");
-                Assert.Contains("eval: throw new Error(\"Unhandled Error in Silverlight Application Connection refused", screen);
-                Assert.Contains("CheckBox#IsMakingServiceCall Content=\"Making Service Call\" IsChecked=True", screen);
+                Assert.DoesNotContain("eval:", screen);
+                Assert.Contains("TextBlock#ServiceErrorMessage Text=\"Connection refused", screen);
+                Assert.Contains("CheckBox#IsMakingServiceCall Content=\"Making Service Call\" IsChecked=False", screen);
             }
         }
 
@@ -76,6 +77,9 @@ namespace Calneren.Tests
                     .Single(g => (string)g.Attribute("Name") == "Drama").Elements("Title").Where(t => t.Attribute("SmallUrl") != null).Select(t => (string)t.Attribute("Name"));
                 Assert.Equal(expected, Regex.Matches(titles.Groups[2].Value, "Text=\"(.*)\"").Select(m => m.Groups[1].Value));
                 Assert.Contains("CheckBox#IsLoadingTitles Content=\"Loading Titles\" IsChecked=False", session.Screen);
+                session.Send("select Genres 0");
+                Assert.DoesNotContain("eval:", session.Send("select Genres 1"));
+                Assert.Contains(titles.Value, session.Screen);
             }
         }
     }

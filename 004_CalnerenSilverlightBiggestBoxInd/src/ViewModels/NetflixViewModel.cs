@@ -95,6 +95,12 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
             {
                 this.IsLoadingGenres = false;
 
+                if (args.Error != null)
+                {
+                    this.IsServiceError = true;
+                    this.ServiceErrorMessage = args.Error.Message;
+                }
+
                 // Replaces the whole collection instead of adding items, so the view rebinds once
                 // when loading finishes.
                 this.NetflixGenres = NetflixContext.NetflixGenres.ToObservableCollection();
@@ -144,6 +150,8 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
         }
 
         private Genre _selectedGenre;
+        private DataServiceCollection<Title> _titles;
+        private EventHandler<LoadCompletedEventArgs> _titlesLoadCompleted;
         public Genre NetflixSelectedGenre
         {
             get { return _selectedGenre; }
@@ -157,11 +165,19 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
 
                 var titles = _selectedGenre.Titles;
 
-                // A new handler is attached on every selection and never removed, so choosing a
-                // genre again adds another handler to the same collection.
-                titles.LoadCompleted += (s, args) =>
+                // The handler of the previous selection is removed before a new one is attached,
+                // so each completion runs only the handler of the genre now selected.
+                if (_titles != null) _titles.LoadCompleted -= _titlesLoadCompleted;
+                _titles = titles;
+                _titlesLoadCompleted = (s, args) =>
                 {
                     this.IsLoadingTitles = false;
+
+                    if (args.Error != null)
+                    {
+                        this.IsServiceError = true;
+                        this.ServiceErrorMessage = args.Error.Message;
+                    }
 
                     // Loads further pages while the feed returns a continuation, stopping once 250
                     // or more titles are held; each page raises LoadCompleted again, which re-runs
@@ -174,6 +190,7 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
                     // The list is rebuilt after each page, keeping only titles that have box art.
                     this.NetflixTitles = new ObservableCollection<Title>(titles.Where(i => i.BoxArt != null));
                 };
+                titles.LoadCompleted += _titlesLoadCompleted;
 
                 // Set before LoadAsync so the busy flag is already true if completion is raised
                 // right away.

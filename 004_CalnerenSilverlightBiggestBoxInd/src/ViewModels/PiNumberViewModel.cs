@@ -2,9 +2,9 @@
  * Drives a view that shows a string of digits and can ask a remote service to compute a fresh one.
  * The constructor seeds Pi, then, outside design mode, registers a keyed command that builds a
  * service client, starts an asynchronous call and sets IsMakingServiceCall until the completion
- * handler writes the result back. Two messenger subscriptions share the client field: one clears
- * Pi when a child-window message arrives, and the other closes the client when a window reports
- * that it is closing.
+ * handler writes the result, or the error, back. Two messenger subscriptions share the client
+ * field: one clears Pi when a child-window message arrives, and the other closes the client when a
+ * window reports that it is closing.
  */
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -66,12 +66,21 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
                             var binding = Application.Current.GetServiceClientBinding();
                             var address = Application.Current.GetServiceClientEndpointAddress("../../Services/BiggestBoxService.svc");
 
-                            // Each invocation replaces the client field, so the closing handler
-                            // below can only reach the most recent client.
+                            // Each invocation closes and replaces the client field, so the closing
+                            // handler below only has the most recent client left to close.
+                            if (_client != null)
+                                _client.CloseConnectionOrAbort();
+
                             _client = new BiggestBoxServiceClient(binding, address);
                             _client.CalculatePiCompleted += (s, args) =>
                                 {
-                                    this.Pi = args.Result;
+                                    if (args.Error != null)
+                                    {
+                                        this.IsServiceError = true;
+                                        this.ServiceErrorMessage = args.Error.Message;
+                                    }
+
+                                    this.Pi = (args.Error == null) ? args.Result : string.Empty;
                                     this.IsMakingServiceCall = false;
                                 };
 
