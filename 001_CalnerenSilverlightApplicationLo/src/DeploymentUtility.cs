@@ -38,9 +38,8 @@ namespace Calneren.Silverlight.ApplicationLoader
             // line throws a NullReferenceException.
             StreamResourceInfo streamInfoTwo = Application.GetResourceStream(streamInfoOne, new Uri("AppManifest.xaml", UriKind.Relative));
 
-            // The caller owns the returned reader; neither the reader nor the stream under it is
-            // closed here.
-            return XmlReader.Create(new StreamReader(streamInfoTwo.Stream));
+            // The caller owns the returned reader; closing it closes the stream under it.
+            return XmlReader.Create(new StreamReader(streamInfoTwo.Stream), new XmlReaderSettings { CloseInput = true });
         }
 
         // END: GetExternalDeploymentReader
@@ -75,9 +74,9 @@ namespace Calneren.Silverlight.ApplicationLoader
         {
             // e.Result is read here, which throws if the download failed, so callers must check
             // e.Error first.
-            XmlReader deployment = GetExternalDeploymentReader (e);
-
-            return DeploymentUtility.ListDeploymentAssemblyParts (deployment);
+            using (XmlReader deployment = GetExternalDeploymentReader (e)) {
+                return DeploymentUtility.ListDeploymentAssemblyParts (deployment);
+            }
         }// END: ListDeploymentAssemblyParts
 
         /// <summary>

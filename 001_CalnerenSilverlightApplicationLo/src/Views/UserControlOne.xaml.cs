@@ -112,6 +112,9 @@ namespace Calneren.Silverlight.ApplicationLoader.Views
                 } catch (Exception ex) {
                     LoadFailed (ex);
                 } // END: catch Exception
+                finally {
+                    e.Result.Close ();
+                } // END: finally
             } // END: if-then-else
         } // END: LoadCompleted
 
