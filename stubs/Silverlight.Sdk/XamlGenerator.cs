@@ -67,9 +67,7 @@ namespace Silverlight.Sdk
             {
                 path = path.Substring(projectDir.Length);
             }
-            // The sources of each part lie under src/, which was the project's own folder.
             path = path.Replace('\\', '/').TrimStart('/');
-            path = path.StartsWith("src/", StringComparison.Ordinal) ? path.Substring(4) : path;
 
             var fields = new List<KeyValuePair<string, string>>();
             foreach (var element in root.Descendants())
