@@ -32,13 +32,13 @@ namespace Calneren.Silverlight.BiggestBox.AdditionalSamplesPart
 		{
 			List<LazyDisplayItem<UserControl>> samples = new List<LazyDisplayItem<UserControl>>();
 
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new AnalogDigitControlSample(), "AnalogDigitControlSample", "An analog and digital clock."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new DVBarChartSample(), "DVBarChartSample", "A bar chart of the data visualization controls."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new DVColumnChartSample(), "DVColumnChartSample", "A column chart of the data visualization controls."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new SlideshowSample(), "SlideshowSample", "A slideshow of pictures."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new TelerikRadialGaugeSample(), "TelerikRadialGaugeSample", "A radial gauge showing emulated readings."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new TelerikRadialGaugeCustomizedSample(), "TelerikRadialGaugeCustomizedSample", "A customized radial gauge showing emulated readings."));
-			samples.Add(UserControlUtiltity.GetLazyDisplayItem(() => new TransitioningContentControlSample(), "TransitioningContentControlSample", "Stepping through user controls with the TransitioningContentControl."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new AnalogDigitControlSample(), "AnalogDigitControlSample", "An analog and digital clock."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new DVBarChartSample(), "DVBarChartSample", "A bar chart of the data visualization controls."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new DVColumnChartSample(), "DVColumnChartSample", "A column chart of the data visualization controls."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new SlideshowSample(), "SlideshowSample", "A slideshow of pictures."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new TelerikRadialGaugeSample(), "TelerikRadialGaugeSample", "A radial gauge showing emulated readings."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new TelerikRadialGaugeCustomizedSample(), "TelerikRadialGaugeCustomizedSample", "A customized radial gauge showing emulated readings."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new TransitioningContentControlSample(), "TransitioningContentControlSample", "Stepping through user controls with the TransitioningContentControl."));
 
 			LightMessage<IEnumerable<LazyDisplayItem<UserControl>>> message = new LightMessage<IEnumerable<LazyDisplayItem<UserControl>>>(samples)
 			{

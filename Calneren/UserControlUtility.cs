@@ -7,7 +7,7 @@ namespace Calneren
     /// <summary>
     /// Builds display items of user controls.
     /// </summary>
-    public static class UserControlUtiltity
+    public static class UserControlUtility
     {
         /// <summary>
         /// Gets a display item whose control is built when first asked for.
