@@ -31,15 +31,15 @@ namespace Calneren.Silverlight.ApplicationLoader
         {
             // The downloaded XAP stream is wrapped with no content type so the manifest can be
             // read out of it as a package.
-            StreamResourceInfo streamInfoOne =
+            StreamResourceInfo xapStreamInfo =
                 new StreamResourceInfo(e.Result, null);
 
             // If the package has no AppManifest.xaml, GetResourceStream returns null and the next
             // line throws a NullReferenceException.
-            StreamResourceInfo streamInfoTwo = Application.GetResourceStream(streamInfoOne, new Uri("AppManifest.xaml", UriKind.Relative));
+            StreamResourceInfo manifestStreamInfo = Application.GetResourceStream(xapStreamInfo, new Uri("AppManifest.xaml", UriKind.Relative));
 
             // The caller owns the returned reader; closing it closes the stream under it.
-            return XmlReader.Create(new StreamReader(streamInfoTwo.Stream), new XmlReaderSettings { CloseInput = true });
+            return XmlReader.Create(new StreamReader(manifestStreamInfo.Stream), new XmlReaderSettings { CloseInput = true });
         }
 
         // END: GetExternalDeploymentReader

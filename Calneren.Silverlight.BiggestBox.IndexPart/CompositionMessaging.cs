@@ -35,35 +35,16 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart
 			// The samples appear in the same order they are added below.
 			List<LazyDisplayItem<UserControl>> samples = new List<LazyDisplayItem<UserControl>>();
 
-			LazyDisplayItem<UserControl> control1 = UserControlUtility.GetLazyDisplayItem(() => new ContextMenuSample(), "ContextMenuSample", "Context menu support of Silverlight 4.");
-			samples.Add(control1);
-
-			LazyDisplayItem<UserControl> control2 = UserControlUtility.GetLazyDisplayItem(() => new DataGridRowDetails(), "DataGridRowDetails", "DataGrid with Row Details.");
-			samples.Add(control2);
-
-			LazyDisplayItem<UserControl> control3 = UserControlUtility.GetLazyDisplayItem(() => new VisualStateManagerWithDataTriggerSample(), "VisualStateManagerWithDataTriggerSample", "How Silverlight handles the DataTrigger with Visual State Manager.");
-			samples.Add(control3);
-
-			LazyDisplayItem<UserControl> control4 = UserControlUtility.GetLazyDisplayItem(() => new KennyYoungFluidMoveBehaviorSample(), "KennyYoungFluidMoveBehaviorSample", "Blend Interactions: Alex Rivera, FluidMoveBehavior and ListBox.");
-			samples.Add(control4);
-
-			LazyDisplayItem<UserControl> control5 = UserControlUtility.GetLazyDisplayItem(() => new KennyYoungLayoutStatesSample(), "KennyYoungLayoutStatesSample", "Blend Interactions: Alex Rivera, ListBoxItem and LayoutStates.");
-			samples.Add(control5);
-
-			LazyDisplayItem<UserControl> control6 = UserControlUtility.GetLazyDisplayItem(() => new CollectionViewSourceMasterDetailSample(), "CollectionViewSourceMasterDetailSample", "Master-detail relationship of the DataGrid and the DataForm with a CollectionViewSource.");
-			samples.Add(control6);
-
-			LazyDisplayItem<UserControl> control7 = UserControlUtility.GetLazyDisplayItem(() => new MasterDetailSample(), "MasterDetailSample", "Master-detail relationship of the DataGrid and the DataForm.");
-			samples.Add(control7);
-
-			LazyDisplayItem<UserControl> control8 = UserControlUtility.GetLazyDisplayItem(() => new NetflixSample(), "NetflixSample", "The Netflix OData/WCF Service.");
-			samples.Add(control8);
-
-			LazyDisplayItem<UserControl> control9 = UserControlUtility.GetLazyDisplayItem(() => new PiNumberSample(), "PiNumberSample", "The Silverlight-enabled WCF Service.");
-			samples.Add(control9);
-
-			LazyDisplayItem<UserControl> control10 = UserControlUtility.GetLazyDisplayItem(() => new ValidationSample(), "ValidationSample", "The validation features of Silverlight.");
-			samples.Add(control10);
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new ContextMenuSample(), "ContextMenuSample", "Context menu support of Silverlight 4."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new DataGridRowDetails(), "DataGridRowDetails", "DataGrid with Row Details."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new VisualStateManagerWithDataTriggerSample(), "VisualStateManagerWithDataTriggerSample", "How Silverlight handles the DataTrigger with Visual State Manager."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new KennyYoungFluidMoveBehaviorSample(), "KennyYoungFluidMoveBehaviorSample", "Blend Interactions: Alex Rivera, FluidMoveBehavior and ListBox."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new KennyYoungLayoutStatesSample(), "KennyYoungLayoutStatesSample", "Blend Interactions: Alex Rivera, ListBoxItem and LayoutStates."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new CollectionViewSourceMasterDetailSample(), "CollectionViewSourceMasterDetailSample", "Master-detail relationship of the DataGrid and the DataForm with a CollectionViewSource."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new MasterDetailSample(), "MasterDetailSample", "Master-detail relationship of the DataGrid and the DataForm."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new NetflixSample(), "NetflixSample", "The Netflix OData/WCF Service."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new PiNumberSample(), "PiNumberSample", "The Silverlight-enabled WCF Service."));
+			samples.Add(UserControlUtility.GetLazyDisplayItem(() => new ValidationSample(), "ValidationSample", "The validation features of Silverlight."));
 
 			// The payload is the list typed as an IEnumerable, and receivers can tell this message
 			// apart by its Source and by the UniqueId "UserControlsPage".

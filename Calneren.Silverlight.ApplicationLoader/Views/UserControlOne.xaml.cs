@@ -63,22 +63,22 @@ namespace Calneren.Silverlight.ApplicationLoader.Views
                     // StreamResourceInfo, so the package stream is read again for every part.
                     foreach (DeploymentAssemblyPart assemblyPart in DeploymentUtility.ListDeploymentAssemblyParts(e)) {
 
-                        StreamResourceInfo streamInfoOne =
+                        StreamResourceInfo xapStreamInfo =
                      new StreamResourceInfo (e.Result, "application/binary");
 
                         Uri uri = new Uri (assemblyPart.Source, UriKind.Relative);
-                        StreamResourceInfo streamInfoTwo =
-                            Application.GetResourceStream (streamInfoOne, uri);
+                        StreamResourceInfo partStreamInfo =
+                            Application.GetResourceStream (xapStreamInfo, uri);
 
                         AssemblyPart assembly = new AssemblyPart ();
 
                         // Every part is loaded, but only the assembly whose Source exactly equals
                         // LoaderInfoXapAssemblyName is kept for reflection.
                         if (assemblyPart.Source == _params.XapAssemblyName) {
-                            downloadedXapSilverlightApplicationAssembly = assembly.Load (streamInfoTwo.Stream);
+                            downloadedXapSilverlightApplicationAssembly = assembly.Load (partStreamInfo.Stream);
                         } // END: if
                         else {
-                            assembly.Load (streamInfoTwo.Stream);
+                            assembly.Load (partStreamInfo.Stream);
                         } // END: else
                     } // END: foreach AssemblyPart
 
