@@ -122,13 +122,13 @@ namespace Calneren.Silverlight.ApplicationLoader.Views
         {
             Progress.Value = 0.0;
             // The red background marks the failed state; the bar is also reset to 0.
-            Progress.Background = new SolidColorBrush (Color.FromArgb (255, 255, (byte)0, (byte)0));
+            Progress.Background = new SolidColorBrush (Color.FromArgb (255, 255, 0, 0));
             ProgressText.Text = e.Message;
         } // END: LoadFailed
 
         internal void LoadProgressChanged (object sender, DownloadProgressChangedEventArgs e)
         {
-            Progress.Value = (double)e.ProgressPercentage;
+            Progress.Value = e.ProgressPercentage;
             // Sizes are shown in whole kilobytes by integer division, so 1536 bytes shows as 1kb.
             // The total shows 0 or less if the server sends no length.
             ProgressText.Text = (e.BytesReceived / 1024) + "kb / " + (e.TotalBytesToReceive / 1024) + "kb";

@@ -25,33 +25,14 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
                 // and no instance state is kept between reads.
                 var result = new ObservableCollection<SystemVariable>();
 
-                // The three locals are reused for every row, and each row is added right after its
-                // assignments, so the list order is platform, major, minor, revision.
-                string variableName = string.Empty;
-                string variableDescription = string.Empty;
-                string variableValue = string.Empty;
-
-                variableName = "OSVersion.Platform";
-                variableDescription = "Operating System Platform";
-                variableValue = Environment.OSVersion.Platform.ToString();
-                result.Add(new SystemVariable { VariableName = variableName, VariableDescription = variableDescription, VariableValue = variableValue });
+                // The rows are listed in the order platform, major, minor, revision.
+                result.Add(new SystemVariable { VariableName = "OSVersion.Platform", VariableDescription = "Operating System Platform", VariableValue = Environment.OSVersion.Platform.ToString() });
 
                 // Each version component is an int rendered with ToString, so these values are
                 // plain digit strings.
-                variableName = "Version.Major";
-                variableDescription = "CLR Major Version";
-                variableValue = Environment.Version.Major.ToString();
-                result.Add(new SystemVariable { VariableName = variableName, VariableDescription = variableDescription, VariableValue = variableValue });
-
-                variableName = "Version.Minor";
-                variableDescription = "CLR Minor Version";
-                variableValue = Environment.Version.Minor.ToString();
-                result.Add(new SystemVariable { VariableName = variableName, VariableDescription = variableDescription, VariableValue = variableValue });
-
-                variableName = "Version.Revision";
-                variableDescription = "CLR Revision";
-                variableValue = Environment.Version.Revision.ToString();
-                result.Add(new SystemVariable { VariableName = variableName, VariableDescription = variableDescription, VariableValue = variableValue });
+                result.Add(new SystemVariable { VariableName = "Version.Major", VariableDescription = "CLR Major Version", VariableValue = Environment.Version.Major.ToString() });
+                result.Add(new SystemVariable { VariableName = "Version.Minor", VariableDescription = "CLR Minor Version", VariableValue = Environment.Version.Minor.ToString() });
+                result.Add(new SystemVariable { VariableName = "Version.Revision", VariableDescription = "CLR Revision", VariableValue = Environment.Version.Revision.ToString() });
 
                 return result;
             }
@@ -68,8 +49,7 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.ViewModels
                 return string.Concat
                 (
                 @"About This Machine: ",
-                Environment.MachineName,
-                ""
+                Environment.MachineName
                 );
             }
         }

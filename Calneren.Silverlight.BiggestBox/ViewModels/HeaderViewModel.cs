@@ -91,8 +91,6 @@ namespace Calneren.Silverlight.BiggestBox.ViewModels
                     HttpVerbAsyncUtility.GetStream(uri, action);
                 });
             }
-
-            return;
         }
 
         public string ServerName

@@ -115,7 +115,6 @@ namespace Calneren.Silverlight.BiggestBox.Views
                 // again may not raise a new navigation.
                 if (this._cachedTargetUri.OriginalString.Contains(HtmlPage.Window.CurrentBookmark))
                 {
-                    var s = HtmlPage.Window.CurrentBookmark;
                     Action<Page> action = (page) =>
                     {
                         this.IndexFrame.Content = page;
@@ -123,7 +122,7 @@ namespace Calneren.Silverlight.BiggestBox.Views
                         if (composable != null)
                             composable.DoNavigateTo(new Uri(HtmlPage.Window.CurrentBookmark, UriKind.Relative));
                     };
-                    var notice = new LightNotificationMessageAction<Page>(s, action) { Source = LightMessageSource.ShellBiggestBox, UniqueId = "ClientViewApplicationComposed" };
+                    var notice = new LightNotificationMessageAction<Page>(HtmlPage.Window.CurrentBookmark, action) { Source = LightMessageSource.ShellBiggestBox, UniqueId = "ClientViewApplicationComposed" };
                     Messenger.Default.Send(notice);
                 }
                 else
@@ -157,8 +156,6 @@ namespace Calneren.Silverlight.BiggestBox.Views
                     HtmlPage.Window.Navigate(new Uri("#" + removed, UriKind.Relative));
                 }
             };
-
-            return;
         }
 
         /// <summary>

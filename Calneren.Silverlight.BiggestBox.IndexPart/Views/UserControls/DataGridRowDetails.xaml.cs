@@ -20,16 +20,15 @@ namespace Calneren.Silverlight.BiggestBox.IndexPart.Views.UserControls
 
         void GridRowToggle_Loaded(object sender, RoutedEventArgs e)
         {
-            object tb = sender;
             // Only ToggleButton senders get a handler; any other sender returns without
             // registering.
-            if (!(tb is ToggleButton)) return;
+            if (!(sender is ToggleButton)) return;
 
             // Every toggle that loads registers with the default messenger, so one bool message
             // sets IsChecked on all loaded row toggles at once.
             Messenger.Default.Register<bool>(this, message =>
                 {
-                    var btn = tb as ToggleButton;
+                    var btn = sender as ToggleButton;
                     btn.IsChecked = message;
                 });
         }
