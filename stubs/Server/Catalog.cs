@@ -1,4 +1,4 @@
-// Stand-in for the original web site (the server side that is not in the first commit):
+// Stand-in for the original web site (the server side, which this project does not hold):
 // a small OData v2 Atom catalogue in place of the public film catalogue, read from Catalog.xml.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the original web site (the server side that is not in the first commit):
+// Stand-in for the original web site (the server side, which this project does not hold):
 // the computation behind BiggestBoxService.CalculatePi.
 using System.Numerics;
 

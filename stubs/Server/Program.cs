@@ -1,4 +1,4 @@
-// Stand-in for the original web site (the server side that is not in the first commit):
+// Stand-in for the original web site (the server side, which this project does not hold):
 // serves ClientBin and the services under /Services/ on the address that --urls gives.
 using System;
 using System.Globalization;
